@@ -110,7 +110,8 @@ namespace VocaTest
                 lineBorder++;
             }
 
-            if ( vocListEnumerator.Current != null )
+            // A page that ends on the last pair has none left for another page.
+            if ( vocListEnumerator.Current != null && vocListEnumerator.Current != vocList[vocList.Count - 1] )
             {
                 e.HasMorePages = true;
             }
