@@ -82,6 +82,8 @@ namespace VocaTest
             }
             catch (Exception)
             {
+                // A file that breaks off midway leaves the pairs read so far; drop them.
+                this.ds.Clear();
             }
         }
 

@@ -59,7 +59,9 @@ namespace VocaTest.Tests
         [Fact]
         public void OpenOneFileKeepsIdsCountersAndStatistics()
         {
-            Vocs unreadable = new Vocs(new[] { Path.Combine(this.dir, "missing.xml") });
+            string broken = this.WriteFile("broken", true, 1);
+            File.WriteAllText(broken, File.ReadAllText(broken).Substring(0, 180));
+            Vocs unreadable = new Vocs(new[] { broken });
             Assert.Empty(unreadable.GetVocs(false, false));
             Assert.Null(unreadable.FileName);
 
