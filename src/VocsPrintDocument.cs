@@ -7,6 +7,7 @@ namespace VocaTest
     public class VocsPrintDocument : PrintDocument
     {
         private Font printFont;
+        private Font font;
         private List<Vocs.Voc> vocList;
         private IEnumerator<Vocs.Voc> vocListEnumerator;
         
@@ -24,8 +25,8 @@ namespace VocaTest
         
         public Font Font
         {
-            get { return printFont; }
-            set { printFont = value; }
+            get { return font; }
+            set { font = value; }
         }
 
         protected override void OnBeginPrint(PrintEventArgs e)
@@ -35,7 +36,9 @@ namespace VocaTest
             // pair, and it is kept across pages so each page continues where the previous one
             // stopped.
             vocListEnumerator = vocList.GetEnumerator();
-            printFont = new Font("Verdana", 10);
+            // The job prints with a copy of the caller's Font, or Verdana 10 where none is set, so
+            // disposing it in OnEndPrint leaves the caller's font alone.
+            printFont = font != null ? new Font(font, font.Style) : new Font("Verdana", 10);
         }
         
         protected override void OnEndPrint(PrintEventArgs e)
@@ -78,6 +81,7 @@ namespace VocaTest
             graphics.DrawString(
                 "Language2", headerLine, Brushes.Black, 
                 wordBorderLanguge2, yLine );
+            headerLine.Dispose();
             lineBorder++;
             /* end print header */
 
@@ -92,10 +96,11 @@ namespace VocaTest
                 {
                     // A pen as wide as one line, drawn through the line's vertical middle, shades
                     // that whole line band.
-                    graphics.DrawLine(
-                        new Pen(Brushes.LightSkyBlue, heightLine), 
-                        new Point(wordBorderLanguge1, (int)(yLine + heightLine / 2))
-                        , new Point(wordBorderLanguge1 + e.MarginBounds.Width, (int)(yLine + heightLine / 2)));
+                    using (Pen pen = new Pen(Brushes.LightSkyBlue, heightLine))
+                        graphics.DrawLine(
+                            pen,
+                            new Point(wordBorderLanguge1, (int)(yLine + heightLine / 2))
+                            , new Point(wordBorderLanguge1 + e.MarginBounds.Width, (int)(yLine + heightLine / 2)));
                 }
 
 
