@@ -64,9 +64,8 @@ namespace VocaTest
             
             float heightLine = printFont.GetHeight(graphics);
 
-            // This is how many lines fit on the page, not a height; a 900-unit margin height with
-            // 16-unit lines gives 56.25, so lines 0 to 56 are drawn.
-            float heightRow = e.MarginBounds.Height / heightLine;
+            // A 900-unit margin height with 16-unit lines gives 56.25, so lines 0 to 56 are drawn.
+            float linesPerPage = e.MarginBounds.Height / heightLine;
                         
             float yLine;
 
@@ -85,7 +84,7 @@ namespace VocaTest
             lineBorder++;
             /* end print header */
 
-            while (lineBorder < heightRow && 
+            while (lineBorder < linesPerPage && 
                 (vocListEnumerator.MoveNext()))
             {
                 yLine = wordBorderColumns + lineBorder * heightLine;
