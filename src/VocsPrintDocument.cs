@@ -53,7 +53,7 @@ namespace VocaTest
         {
             base.OnPrintPage(e);
             Graphics graphics = e.Graphics;
-            int lineBorder = 0;
+            int lineIndex = 0;
             int wordBorderLanguge1 = e.MarginBounds.Left;
             // The second column starts halfway across the margin area; Left 100 and Width 650 put
             // it at 425.
@@ -70,7 +70,7 @@ namespace VocaTest
             float yLine;
 
             /* Print Header (Column header) */
-            yLine = wordBorderColumns + lineBorder * heightLine;
+            yLine = wordBorderColumns + lineIndex * heightLine;
             Font headerLine = new Font(printFont, FontStyle.Bold);
 
             graphics.DrawString(
@@ -81,17 +81,17 @@ namespace VocaTest
                 "Language2", headerLine, Brushes.Black, 
                 wordBorderLanguge2, yLine );
             headerLine.Dispose();
-            lineBorder++;
+            lineIndex++;
             /* end print header */
 
-            while (lineBorder < linesPerPage && 
+            while (lineIndex < linesPerPage && 
                 (vocListEnumerator.MoveNext()))
             {
-                yLine = wordBorderColumns + lineBorder * heightLine;
+                yLine = wordBorderColumns + lineIndex * heightLine;
                 
                 /* Draw evryTime when it is the second row in two rows
                  * a line behind the row to make it easyer to distinguish between the lines */
-                if (lineBorder % 2 == 0)
+                if (lineIndex % 2 == 0)
                 {
                     // A pen as wide as one line, drawn through the line's vertical middle, shades
                     // that whole line band.
@@ -111,7 +111,7 @@ namespace VocaTest
                     vocListEnumerator.Current.Language2, printFont, Brushes.Black,
                     wordBorderLanguge2, yLine);
 
-                lineBorder++;
+                lineIndex++;
             }
 
             // A page that ends on the last pair has none left for another page.
