@@ -71,16 +71,16 @@ namespace VocaTest
 
             /* Print Header (Column header) */
             yLine = wordBorderColumns + lineIndex * heightLine;
-            Font headerLine = new Font(printFont, FontStyle.Bold);
+            Font headerFont = new Font(printFont, FontStyle.Bold);
 
             graphics.DrawString(
-                "Language1", headerLine, Brushes.Black,  
+                "Language1", headerFont, Brushes.Black,  
                 wordBorderLanguge1, yLine );
 
             graphics.DrawString(
-                "Language2", headerLine, Brushes.Black, 
+                "Language2", headerFont, Brushes.Black, 
                 wordBorderLanguge2, yLine );
-            headerLine.Dispose();
+            headerFont.Dispose();
             lineIndex++;
             /* end print header */
 
