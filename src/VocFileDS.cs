@@ -37,7 +37,7 @@ namespace VocaTest
 
         public class VocsDataTable : TypedTableBase<VocsRow>
         {
-            public VocsDataTable() : base()
+            public VocsDataTable()
             {
                 this.TableName = "Vocs";
 
@@ -122,7 +122,7 @@ namespace VocaTest
 
         public class StatisticsDataTable : TypedTableBase<StatisticsRow>
         {
-            public StatisticsDataTable() : base()
+            public StatisticsDataTable()
             {
                 this.TableName = "Statistics";
                 this.Columns.Add("NumTotalVocs", typeof(int));
