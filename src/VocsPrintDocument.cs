@@ -7,7 +7,6 @@ namespace VocaTest
     public class VocsPrintDocument : PrintDocument
     {
         private Font printFont;
-        private Font font;
         private List<Vocs.Voc> vocList;
         private IEnumerator<Vocs.Voc> vocListEnumerator;
         
@@ -23,11 +22,7 @@ namespace VocaTest
             DocumentName = vocs.FileName;            
         }
         
-        public Font Font
-        {
-            get { return font; }
-            set { font = value; }
-        }
+        public Font Font { get; set; }
 
         protected override void OnBeginPrint(PrintEventArgs e)
         {
@@ -38,7 +33,7 @@ namespace VocaTest
             vocListEnumerator = vocList.GetEnumerator();
             // The job prints with a copy of the caller's Font, or Verdana 10 where none is set, so
             // disposing it in OnEndPrint leaves the caller's font alone.
-            printFont = font != null ? new Font(font, font.Style) : new Font("Verdana", 10);
+            printFont = Font != null ? new Font(Font, Font.Style) : new Font("Verdana", 10);
         }
         
         protected override void OnEndPrint(PrintEventArgs e)
